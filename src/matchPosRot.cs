@@ -1,0 +1,38 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class matchPosRot : MonoBehaviour
+{
+	public Transform parent;
+	public Transform target;
+	public String onAnim;
+
+	void LateUpdate ()
+	{
+		float k = 0.0f;
+		// Pin local x and z to zero each frame, leaving local y free.
+		Vector3 pos = transform.localPosition;
+		pos.x = k;
+		transform.localPosition = pos;
+		
+		k = 0.0f;
+		pos = transform.localPosition;
+		pos.z = k;
+		transform.localPosition = pos;
+		
+		transform.rotation = target.rotation;
+		
+		// At 0 the parent's animation is switched off; otherwise it crossfades to
+		// useOwnAnimationStr, which onAnim records.
+		if (match.useOwnAnimation == 0) { 
+		
+		parent.animation.enabled = false;
+		return;
+		}
+		
+		parent.animation.enabled = true;
+		parent.animation.CrossFade(match.useOwnAnimationStr);
+		onAnim = match.useOwnAnimationStr;
+	}
+}
