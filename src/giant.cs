@@ -109,7 +109,8 @@ public class giant : MonoBehaviour
 		} else {
 		
 		// Idle: rock back at its start, skin clips at 0.2 speed, and the giant circles origPos at
-		// radius 4, one lap every 63 seconds.
+		// radius 4, one lap every 63 seconds, facing its way round only while the target is
+		// beyond 120.
 		rock.position = rockOrigPos;
 		
 		skin.animation.enabled = true;
@@ -128,7 +129,7 @@ public class giant : MonoBehaviour
 		walkingDir.z = Mathf.Sin(0.1f * Time.time);
 		
 		
-		transform.LookAt(transform.position + walkingDir);
+		if (dist >= 120) transform.LookAt(transform.position + walkingDir);
 		
 		Vector3 pos = transform.position;
 		pos.x = origPos.x + 4.0f * Mathf.Sin(0.1f * Time.time);
