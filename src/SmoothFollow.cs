@@ -243,19 +243,19 @@ public class SmoothFollow : MonoBehaviour
 			{
 				if(mapZoom < 10)
 				{
-					// The size is set from mapZoom before it changes, so each press shows the
-					// previous step; at mapZoom 10 the smallest size reached is 200 - 9*9 = 119,
-					// and at -20 the largest is 200 + 19*9 = 371.
-					camera.orthographicSize = 200 - mapZoom*9;
+					// mapZoom changes first and the size is set from it, so each press shows its
+					// own step; at mapZoom 10 the smallest size is 200 - 10*9 = 110, and at -20
+					// the largest is 200 + 20*9 = 380.
 					mapZoom += 1;
+					camera.orthographicSize = 200 - mapZoom*9;
 				}
 			}
 			if (GUI.Button(new Rect(0, Screen.height/2-80, 80, 80), "-"))
 			{
 				if(mapZoom > -20)
 				{
-					camera.orthographicSize = 200 - mapZoom*9;
 					mapZoom -= 1;
+					camera.orthographicSize = 200 - mapZoom*9;
 				}
 			}
 
@@ -809,8 +809,9 @@ public class SmoothFollow : MonoBehaviour
 				}
 			}
 
-			if(firstIntro > 0)
-			if(targetsIntro.Length > 0)
+			// The intro runs while firstIntro is set and there are intro targets; otherwise the
+			// camera follows.
+			if(firstIntro > 0 && targetsIntro.Length > 0)
 			{
 				if (BackgroundMusic2 && !backgroundMusic2.isPlaying)
 					backgroundMusic2.Play();
