@@ -151,7 +151,7 @@ public class PlayerTests : Scene
 		ladder.rotation = Quaternion.Euler(-90, 0, 0);
 		c.ladders = new[] { ladder };
 		Host.Frame(Dt, 2);
-		Assert.Equal(Time.time - Dt, c.ladderTime, 4);
+		Assert.Equal(0, c.ladderTime);
 		Assert.Equal("ladder", match.useOwnAnimationStr);
 		c.climberHips.localPosition = new Vector3(0, 3, 0);
 		Drag(100, 200);

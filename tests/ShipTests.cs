@@ -85,7 +85,7 @@ public class ShipTests : Scene
 	{
 		giant g = Giant();
 		Run(10);
-		float t = Time.time;
+		float t = Time.time - Dt;
 		Near(new Vector3(100 + 4 * Mathf.Sin(0.1f * t), 0, -4 * Mathf.Cos(0.1f * t)), g.transform.position);
 		Near(new Vector3(100, 1, 0), g.rock.position);
 		Assert.Equal(1, giant.ownAnimation);

@@ -45,8 +45,8 @@ namespace UnityEngine
 		public static void Frame(float frameTime, int count = 1)
 		{
 			for (int n = 0; n < count; n++) {
+				// Time.time is the time at the start of the frame, so the first frame runs at 0.
 				Time.deltaTime = frameTime * Time.timeScale;
-				Time.time += Time.deltaTime;
 				frame++;
 				List<MonoBehaviour> live = behaviours.Where(b => b.enabled).ToList();
 				foreach (MonoBehaviour b in live) if (!b.awoken) { b.awoken = true; Send(b, "Awake"); }
@@ -61,6 +61,7 @@ namespace UnityEngine
 				GUI.Clear();
 				Each(live, "OnGUI");
 				Input.EndFrame();
+				Time.time += Time.deltaTime;
 			}
 		}
 
