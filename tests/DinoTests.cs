@@ -175,9 +175,8 @@ public class DinoTests : Scene
 
 	dino Herd(int id)
 	{
-		dino player = Dino(0, 5000, 0);
-		dino herd = Dino(id, 0, 0);
-		return herd;
+		Dino(0, 5000, 0);
+		return Dino(id, 0, 0);
 	}
 
 	[Fact]

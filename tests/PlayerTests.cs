@@ -217,7 +217,7 @@ public class PlayerTests : Scene
 	[Fact]
 	public void ShopHintsFollowTimeAndWeapons()
 	{
-		Merchant0 m = Shop(Player());
+		Shop(Player());
 		Run(18.1f);
 		Assert.True(Shown("I need to buy weapons."));
 		Assert.False(Shown("I need to set sail."));
@@ -231,7 +231,7 @@ public class PlayerTests : Scene
 	[Fact]
 	public void HoistingAndRaisingAnchorSetsSail()
 	{
-		Merchant0 m = Shop(Player());
+		Shop(Player());
 		Host.Frame(Dt);
 		Assert.True(Shown("Choose your weapons.") && Shown("Arm your ship."));
 		Click("Hoist the Main Sail.");
