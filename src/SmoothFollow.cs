@@ -197,8 +197,9 @@ public class SmoothFollow : MonoBehaviour
 			// zShipLoc is used here without the null check applied elsewhere.
 			zShipLoc.enabled = showMap == 0 ? false : true;
 			camera.orthographic = showMap == 0 ? false : true;
-			// Opening or closing the map resets the zoom size to 200 but leaves mapZoom as it was.
+			// Opening or closing the map resets the zoom (size 200, mapZoom 0).
 			camera.orthographicSize = 200;
+			mapZoom = 0;
 
 			for(i=0; i<mapCover.Length; ++i)
 			{
