@@ -155,6 +155,7 @@ public class CameraTests : Scene
 		Click("shipIcon");
 		Assert.Equal(1, Time.timeScale);
 		Assert.False(f.camera.orthographic || f.zShipLoc.enabled || f.mapCover[0].renderer.enabled);
+		Host.Frame(Dt);
 		Click("map");
 		Click("+");
 		Assert.Equal(191, f.camera.orthographicSize);
