@@ -190,8 +190,9 @@ public class Merchant0 : MonoBehaviour
 	// The price button sits 3% of the screen height below the centred description.
 	labelPos.y = Screen.height - labelPos.y + Screen.height*0.03f;
 	if(GUI.Button(new Rect(labelPos.x - labelSize.x*0.5f, labelPos.y - labelSize.y*0.5f, labelSize.x, labelSize.y), prices[i].ToString("f0"), style3 )) {
-			// Perform purchase - if allowed - gold
-			if(character.gold >= prices[i])
+			// Perform purchase - if allowed - gold. Only the cannonballs can be bought again, so a
+			// weapon or cannon still flying to the player is not charged twice.
+			if((purchased[i]==0 || i==5) && character.gold >= prices[i])
 			{
 				// The cast drops any fraction of the price.
 				character.gold = (int)(character.gold - prices[i]);

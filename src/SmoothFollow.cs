@@ -194,8 +194,8 @@ public class SmoothFollow : MonoBehaviour
 			else
 				Time.timeScale = 1.0f;
 			
-			// zShipLoc is used here without the null check applied elsewhere.
-			zShipLoc.enabled = showMap == 0 ? false : true;
+			if(zShipLoc)
+				zShipLoc.enabled = showMap == 0 ? false : true;
 			camera.orthographic = showMap == 0 ? false : true;
 			// Opening or closing the map resets the zoom (size 200, mapZoom 0).
 			camera.orthographicSize = 200;
@@ -232,8 +232,9 @@ public class SmoothFollow : MonoBehaviour
 				zShipLoc.transform.position = locPos;
 				
 				// This ranges from -0.5 to 1.5, so the red channel clamps at both ends and the
-				// marker pulses slowly with a period of about 31 seconds.
-				float redValue = 0.5f + 1 * Mathf.Sin(Time.time * 0.2f);
+				// marker pulses slowly with a period of about 31 seconds. Real time is used because
+				// the open map nearly stops Time.time.
+				float redValue = 0.5f + 1 * Mathf.Sin(Time.realtimeSinceStartup * 0.2f);
 				Color col = zShipLoc.color;
 				col.r = redValue;
 				zShipLoc.color = col;
@@ -507,7 +508,8 @@ public class SmoothFollow : MonoBehaviour
 			PlayerPrefs.SetInt("CannonBalls", character.cannonBalls);
 			PlayerPrefs.SetInt("Fired", 0);
 			// sonicBoom is null when no SonicBoom clip is assigned.
-			sonicBoom.Play();
+			if(sonicBoom)
+				sonicBoom.Play();
 		}
 
 		if(sonicBoom)
@@ -517,13 +519,15 @@ public class SmoothFollow : MonoBehaviour
 		if(PlayerPrefs.HasKey("Destroyed") && PlayerPrefs.GetInt("Destroyed") == 1)
 		{
 			PlayerPrefs.SetInt("Destroyed", 0);
-			nearExpl.Play();
+			if(nearExpl)
+				nearExpl.Play();
 		}
 		
 		if(PlayerPrefs.HasKey("Destroyed") && PlayerPrefs.GetInt("Destroyed") == 2)
 		{
 			PlayerPrefs.SetInt("Destroyed", 0);
-			nearExpl2.Play();
+			if(nearExpl2)
+				nearExpl2.Play();
 		}
 
 		Vector2 size2 = new Vector2();

@@ -11,12 +11,12 @@ public class chestAnimation : MonoBehaviour {
 	
 	public virtual IEnumerator FoundTreasure() {
 	 // Value 1 means bones and 2 means gold. The reward is saved under "Gold", and the flag clears
-	 // after 6 or 20 seconds.
+	 // after 6 or 20 seconds; the bones timer leaves a gold chest opened meanwhile alone.
 	 if (foundTreasure == 1) {
 	  yield return new WaitForSeconds(6);
-	  foundTreasure = 0;
+	  if (foundTreasure == 1) foundTreasure = 0;
 	 }
-	 if (foundTreasure == 2) {
+	 else if (foundTreasure == 2) {
 	  character.gold += 4000;
 	  PlayerPrefs.SetInt("Gold", character.gold); 
 

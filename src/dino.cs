@@ -827,7 +827,7 @@ public int mouseLasty;
 			}
 			else gHintsStart = 0;
 			gHintsStartLoc = gHintsStart;
-			if (amAttacker != 0 && Time.time > 7 + gRunAwayTime) gRunAway = 0;
+			if (Time.time > 7 + gRunAwayTime) gRunAway = 0;
 			// gEat 1 is a pending eat request and 2 means it has been handled. An attacker can eat
 			// only dead prey within 25. Each eat restores 10 energy, capped at 100.
 			if (amAttacker != 0 && gEat == 1 && System.Convert.ToBoolean(gDied[minDistIdx]) && minDist < 25)
@@ -1082,15 +1082,15 @@ public int mouseLasty;
 			}
 
 		}
-		// Para moves away from the threat while under attack. The LookAt sign is the opposite of
-		// the other species.
+		// Para moves away from the threat while under attack. The flipDir block below reverses
+		// move again for a flipped model.
 		if (isPara == 1)
 		if (beingAttacked != 0)
 		{
-			move = closestAttackerMove;
+			move = flipDir == 0 ? -closestAttackerMove : closestAttackerMove;
 			move.y = 0;
 			move = 0.1f*move.normalized;
-			transform.LookAt(transform.position + (flipDir == 0 ? -move : move));
+			transform.LookAt(transform.position + move);
 			move.y = move.y - 0.1f;
 			animation.CrossFade("run");
 		}

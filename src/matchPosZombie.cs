@@ -10,7 +10,10 @@ public class matchPosZombie : MonoBehaviour
 	void LateUpdate ()
 	{
 
-		// Follows the target's position and rotation every frame after animation has run.
+		// Follows the target's position and rotation after animation has run, only while bodyRef's
+		// animation is disabled.
+		if (bodyRef.animation.enabled) return;
+
 		transform.position = target.position;
 		transform.rotation = target.rotation;
 	}

@@ -72,8 +72,9 @@ public class skeleton : MonoBehaviour
 	void Update ()
 	{
 	CharacterController controller = GetComponent<CharacterController>();
-	// A weapon tip within 0.3 units of the target costs 2 health, at most once every 4 seconds.
-	if (Time.time > weaponHitTime + 4.0f) {
+	// A living skeleton's weapon tip within 0.3 units of the target costs 2 health, at most once
+	// every 4 seconds.
+	if (died == 0 && Time.time > weaponHitTime + 4.0f) {
 	if ((weaponTip.position-target.position).magnitude < 0.3f) {
 		character.health -= 2;
 		weaponHitTime = Time.time;

@@ -95,8 +95,9 @@ public class zombie : MonoBehaviour {
 	
 		((CharacterController)GetComponent(typeof(CharacterController))).enabled = true;
 		myBody.animation.enabled = died == (int)0;
-		// A weapon tip within 0.3 of the target costs 6 health, at most once every 4 seconds.
-		if (Time.time > weaponHitTime + 4) {
+		// A living zombie's weapon tip within 0.3 of the target costs 6 health, at most once every
+		// 4 seconds.
+		if (died == (int)0 && Time.time > weaponHitTime + 4) {
 		Vector3 weaponToTarg = weaponTip.position - target.position;
 		if (weaponToTarg.magnitude < 0.3f) {
 			character.health -= 6;

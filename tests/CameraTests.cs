@@ -161,6 +161,9 @@ public class CameraTests : Scene
 		Assert.Equal(191, f.camera.orthographicSize);
 		Click("-");
 		Assert.Equal(200, f.camera.orthographicSize);
+		f.zShipLoc = null;
+		Click("shipIcon");
+		Assert.False(f.camera.orthographic);
 	}
 
 	[Fact]

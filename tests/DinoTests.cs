@@ -202,8 +202,13 @@ public class DinoTests : Scene
 		Assert.Equal(1, h.beingAttacked);
 		Assert.Equal(0, h.speed);
 		Assert.True(h.transform.forward.x > 0.9f);
-		dino.gRunAway = 1;
+		h.isPara = 1;
 		float x = h.transform.position.x;
+		Run(1);
+		Assert.True(h.transform.position.x < x - 4);
+		Assert.True(h.transform.forward.x < -0.9f);
+		dino.gRunAway = 1;
+		x = h.transform.position.x;
 		Run(1);
 		Assert.True(h.transform.position.x < x - 4);
 		Assert.Equal(0, h.died);
@@ -224,6 +229,8 @@ public class DinoTests : Scene
 		Assert.Equal("die", Playing(h));
 		Run(1.1f);
 		Assert.Equal("dief", Playing(h));
+		Run(6);
+		Assert.Equal(0, dino.gRunAway);
 	}
 
 	[Fact]

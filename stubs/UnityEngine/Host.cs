@@ -27,7 +27,7 @@ namespace UnityEngine
 			objects.Clear();
 			behaviours.Clear();
 			waiting.Clear();
-			Time.time = Time.deltaTime = 0;
+			Time.time = Time.deltaTime = Time.realtimeSinceStartup = 0;
 			Time.timeScale = 1;
 			Input.EndFrame();
 			Input.axes.Clear();
@@ -62,6 +62,7 @@ namespace UnityEngine
 				Each(live, "OnGUI");
 				Input.EndFrame();
 				Time.time += Time.deltaTime;
+				Time.realtimeSinceStartup += frameTime;
 			}
 		}
 

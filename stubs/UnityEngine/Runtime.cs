@@ -8,6 +8,7 @@ namespace UnityEngine
 	{
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
+		public static float realtimeSinceStartup { get; internal set; }
 		public static float timeScale = 1;
 	}
 
