@@ -37,7 +37,7 @@ public class Merchant0 : MonoBehaviour
 			playerXform.position = shipDock.position; playerXform.rotation= shipDock.rotation;
 		}
 		if(Hoist) {
-			hoist = (AudioSource)gameObject.AddComponent(typeof(AudioSource));
+			hoist = gameObject.AddComponent<AudioSource>();
 			hoist.loop = false;
 			hoist.playOnAwake = false;
 			hoist.clip = Hoist;

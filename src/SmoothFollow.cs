@@ -139,7 +139,7 @@ public class SmoothFollow : MonoBehaviour
 		{
 			// One AudioSource is added per clip, so each sound can play without cutting off
 			// another; a null clip leaves its source null.
-			backgroundMusic = (AudioSource)gameObject.AddComponent(typeof(AudioSource));
+			backgroundMusic = gameObject.AddComponent<AudioSource>();
 			backgroundMusic.loop = true;
 			backgroundMusic.playOnAwake = true;
 			backgroundMusic.clip = BackgroundMusic;
@@ -148,7 +148,7 @@ public class SmoothFollow : MonoBehaviour
 		
 		if (BackgroundMusic2)
 		{
-			backgroundMusic2 = (AudioSource)gameObject.AddComponent(typeof(AudioSource));
+			backgroundMusic2 = gameObject.AddComponent<AudioSource>();
 			backgroundMusic2.loop = false;
 			backgroundMusic2.playOnAwake = true;
 			backgroundMusic2.clip = BackgroundMusic2;
@@ -157,7 +157,7 @@ public class SmoothFollow : MonoBehaviour
 		
 		if (SonicBoom)
 		{
-			sonicBoom = (AudioSource)gameObject.AddComponent(typeof(AudioSource));
+			sonicBoom = gameObject.AddComponent<AudioSource>();
 			sonicBoom.loop = false;
 			sonicBoom.playOnAwake = false;
 			sonicBoom.clip = SonicBoom;
@@ -165,7 +165,7 @@ public class SmoothFollow : MonoBehaviour
 		}
 		if (NearExpl)
 		{
-			nearExpl = (AudioSource)gameObject.AddComponent(typeof(AudioSource));
+			nearExpl = gameObject.AddComponent<AudioSource>();
 			nearExpl.loop = false;
 			nearExpl.playOnAwake = false;
 			nearExpl.clip = NearExpl;
@@ -173,7 +173,7 @@ public class SmoothFollow : MonoBehaviour
 		}
 		if (NearExpl2)
 		{
-			nearExpl2 = (AudioSource)gameObject.AddComponent(typeof(AudioSource));
+			nearExpl2 = gameObject.AddComponent<AudioSource>();
 			nearExpl2.loop = false;
 			nearExpl2.playOnAwake = false;
 			nearExpl2.clip = NearExpl2;

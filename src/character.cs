@@ -91,14 +91,14 @@ public class character : MonoBehaviour {
 		character.canGoOverboardTime = -10.0f;
 		character.soundHit = 0;
 		if (this.SonicBoom) {
-			this.sonicBoom = ((AudioSource)(this.gameObject.AddComponent(typeof(AudioSource))));
+			this.sonicBoom = this.gameObject.AddComponent<AudioSource>();
 			this.sonicBoom.loop = false;
 			this.sonicBoom.playOnAwake = false;
 			this.sonicBoom.clip = this.SonicBoom;
 			this.sonicBoom.volume = 1.0f;
 		}
 		if (this.SonicBoom2) {
-			this.sonicBoom2 = ((AudioSource)(this.gameObject.AddComponent(typeof(AudioSource))));
+			this.sonicBoom2 = this.gameObject.AddComponent<AudioSource>();
 			this.sonicBoom2.loop = false;
 			this.sonicBoom2.playOnAwake = false;
 			this.sonicBoom2.clip = this.SonicBoom2;
@@ -244,7 +244,7 @@ public class character : MonoBehaviour {
 	public virtual void Update() {
 		// Nothing moves while the game is paused (timeScale below 0.1) or once health drops below
 		// 2.
-		if ((((double)Time.timeScale) < 0.1) || character.health < 2) {
+		if (Time.timeScale < 0.1 || character.health < 2) {
 			return;
 		}
 		// The climb lasts 2.7 s from ladderTime. perc runs from 0 to about -1.08, so the body
@@ -266,7 +266,7 @@ public class character : MonoBehaviour {
 			if (this.speed > 6f) {
 				this.speed = 6f;
 			}
-			CharacterController controller = ((CharacterController)this.GetComponent(typeof(CharacterController)));
+			CharacterController controller = this.GetComponent<CharacterController>();
 			// At the maximum speed of 6, this moves 1.8 units per second. The constant -0.1 per
 			// frame keeps the controller pressed down.
 			Vector3 movement = (0.3f * Time.deltaTime * this.speed * this.transform.forward);
@@ -321,7 +321,7 @@ public class character : MonoBehaviour {
 					dist.y = 0;
 					float test = dist.magnitude;
 					if (!(test >= 0.4f)) {
-						skeleton sub_match = ((skeleton)this.targets[j].GetComponent(typeof(skeleton)));
+						skeleton sub_match = this.targets[j].GetComponent<skeleton>();
 						if (sub_match) {
 							sub_match.gotHit = 1;
 							character.soundHit = 1;
@@ -329,7 +329,7 @@ public class character : MonoBehaviour {
 						this.gotHitTime = Time.time;
 					}
 					if (!(test >= 0.5f)) {
-						zombie sub_match2 = ((zombie)this.targets[j].GetComponent(typeof(zombie)));
+						zombie sub_match2 = this.targets[j].GetComponent<zombie>();
 						if (sub_match2) {
 							sub_match2.gotHit = 1;
 							character.soundHit = 1;
@@ -379,13 +379,13 @@ public class character : MonoBehaviour {
 					this.animation.CrossFade("attack", 0f, PlayMode.StopAll);
 					// This gives about a 30% chance of the first sound and 70% of the second. A
 					// missing clip simply plays nothing.
-					if (!(UnityEngine.Random.Range((float)0, 1.0f) <= 0.7f)) {
-						if ((bool)this.sonicBoom) {
+					if (!(UnityEngine.Random.Range(0f, 1.0f) <= 0.7f)) {
+						if (this.sonicBoom) {
 							this.sonicBoom.Play();
 						}
 					}
 					else {
-						if ((bool)this.sonicBoom2) {
+						if (this.sonicBoom2) {
 							this.sonicBoom2.Play();
 						}
 					}

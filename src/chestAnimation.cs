@@ -26,12 +26,12 @@ public class chestAnimation : MonoBehaviour {
 	}
 	
 	public virtual void Update() {
-		if (opened == (int)0) {
+		if (opened == 0) {
 			// Opened is set first so each chest opens and pays out only once.
 			if ((player.position - transform.position).magnitude < 1) {
 				opened = 1;
 				animation.Play("open");
-				if (bones != (int)0) {
+				if (bones != 0) {
 					foundTreasure = 1;
 				} else {
 					foundTreasure = 2;

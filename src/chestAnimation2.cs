@@ -9,7 +9,7 @@ public class chestAnimation2 : MonoBehaviour {
 	
 	public virtual void Update () {
 		// Once the shared flag is nonzero, every such chest shows its skins and opens once.
-		if (opened == (int)0 && timeToOpen !=(int)0) {
+		if (opened == 0 && timeToOpen != 0) {
 
 			for (int i = 0; i < skin.Length; i++) {
 				skin[i].renderer.enabled = true;

@@ -65,7 +65,7 @@ public class zombie : MonoBehaviour {
 
 	 public virtual void Update () {
 		Vector3 dif = target.position - transform.position;
-		dif.y = (int)0;
+		dif.y = 0;
 		float  dist = dif.magnitude;
 		dif = dif.normalized;
 
@@ -73,7 +73,7 @@ public class zombie : MonoBehaviour {
 		// below runs.
 		if (dist > 20) {
 		 myBody.animation.enabled = false;
-		 ((CharacterController)GetComponent(typeof(CharacterController))).enabled = false;
+		 GetComponent<CharacterController>().enabled = false;
 		 return;
 		}
 
@@ -93,11 +93,11 @@ public class zombie : MonoBehaviour {
 			return;
 		} 
 	
-		((CharacterController)GetComponent(typeof(CharacterController))).enabled = true;
-		myBody.animation.enabled = died == (int)0;
+		GetComponent<CharacterController>().enabled = true;
+		myBody.animation.enabled = died == 0;
 		// A living zombie's weapon tip within 0.3 of the target costs 6 health, at most once every
 		// 4 seconds.
-		if (died == (int)0 && Time.time > weaponHitTime + 4) {
+		if (died == 0 && Time.time > weaponHitTime + 4) {
 		Vector3 weaponToTarg = weaponTip.position - target.position;
 		if (weaponToTarg.magnitude < 0.3f) {
 			character.health -= 6;
@@ -105,7 +105,7 @@ public class zombie : MonoBehaviour {
 		}
 		}
 
-		if (died == (int)0 && gotHit != (int)0) {
+		if (died == 0 && gotHit != 0) {
 		Debug.Log("gotHit");
 		 animation.CrossFade("gethit");
 		 animation.enabled = true;
@@ -114,7 +114,7 @@ public class zombie : MonoBehaviour {
 			// Damage starts at 0 and rises by 1 per hit, so the first hit always kills. The next
 			// attacker is enabled and the kill counter rises once per zombie, because died stops
 			// this branch running again.
-			if (damage > (int)0) {
+			if (damage > 0) {
 				died = 1;
 				if (nextAttacker) {
 				 nextAttacker.enabled = true;
@@ -124,8 +124,8 @@ public class zombie : MonoBehaviour {
 			gotHit = 0;
 		}
 
-		if (died != (int)0) {
-			if (diedPlayed == (int)0) {
+		if (died != 0) {
+			if (diedPlayed == 0) {
 				animation.CrossFade("die");
 				animation.enabled = true;
 				diedPlayed = 1;
@@ -146,11 +146,11 @@ public class zombie : MonoBehaviour {
 			zomR.y = zomY;
 			transform.position = zomR;
 		} else {
-			if (speed < (int)0) {
+			if (speed < 0) {
 				speed = 0;
 			}
 			
-			CharacterController controller = (CharacterController)GetComponent(typeof(CharacterController));
+			CharacterController controller = GetComponent<CharacterController>();
 			
 			transform.LookAt(transform.position + dif);
 			speed = 0;
@@ -230,14 +230,14 @@ public class zombie : MonoBehaviour {
 				 animation.CrossFade("run");
 				}
 			}
-			if (swing != (int)0 && !bAttack) {
+			if (swing != 0 && !bAttack) {
 				speed = 0;
 				swing = 0;
-				animation.CrossFade("attack",(int)0,PlayMode.StopAll);
+				animation.CrossFade("attack",0,PlayMode.StopAll);
 			}
-			if (jump != (int)0 && !bJump) {
+			if (jump != 0 && !bJump) {
 				jump = 0;
-				animation.CrossFade("jump",(int)0,PlayMode.StopAll);
+				animation.CrossFade("jump",0,PlayMode.StopAll);
 			}
 		}
 	}
@@ -247,7 +247,7 @@ public class zombie : MonoBehaviour {
 	 /// applied.
 	 /// </summary>
 	 public virtual void LateUpdate () {
-		if (died == (int)0) {
+		if (died == 0) {
 			float  x3 = posyorig;
 			Vector3 zomRM = myHips.transform.localPosition;
 			zomRM.y = x3;
