@@ -173,13 +173,13 @@ public class Merchant0 : MonoBehaviour
 	// Both the sail and the anchor must be done before the level loads.
 	if(hoisted!=0 && raisedAnchor!=0) Application.LoadLevel("Ship Game Standalone");
 		
-	var    startIndex = 0;
+	var    itemInRange = 0;
 	// Now, customs.
 	for(var i=0; i<descriptions.Length; i++) {
 	// Only items within 3 units of the player get a label and button; textTargets, widths, prices
 	// and purchased must be at least as long as descriptions.
 	if((player.transform.position - textTargets[i].position).magnitude > 3.0f) continue;
-	startIndex = 1;
+	itemInRange = 1;
 	labelSize.x = widths[i];	labelSize.y = 50;
 	labelPos = Camera.mainCamera.WorldToScreenPoint(textTargets[i].position);
 	labelPos.y = Screen.height - labelPos.y;
@@ -236,8 +236,8 @@ public class Merchant0 : MonoBehaviour
 	}
 	}
 	
-	// startIndex is set when any item was in range.
-	if(startIndex!=0) {
+	// The buying hint shows when any item was in range.
+	if(itemInRange!=0) {
 		labelText = "Touch prices to buy.";
 		GUI.Label(new Rect(0, Screen.height - 50, 380, 50), labelText, style2 );
 	}

@@ -839,15 +839,15 @@ public class SmoothFollow : MonoBehaviour
 				transform.position = targetsIntro[firstIntro-1].position;
 				
 				float dist = 0.9f;
-				float heig = 0.3f;
+				float introHeight = 0.3f;
 				
 				if(firstIntro == 2)
 				{
 					dist = 0.7f;
-					heig = 0.2f;
+					introHeight = 0.2f;
 				}
 				Vector3 introPos = transform.position;
-				introPos.y = transform.position.y + heig;
+				introPos.y = transform.position.y + introHeight;
 				transform.position = introPos;
 				
 				
@@ -870,13 +870,13 @@ public class SmoothFollow : MonoBehaviour
 			
 			Transform tempTarget = target;
 			
-			// Each event close-up sets oldDist; when none applies, distance and height go back to
+			// Each event close-up sets closeUp; when none applies, distance and height go back to
 			// their saved defaults.
-			int oldDist = 0;
+			int closeUp = 0;
 			
 			if(grappleHook.grappling > 0)
 			{
-				oldDist = 1;
+				closeUp = 1;
 				distance = 12.0f;
 				height = 6.0f;
 			}
@@ -886,7 +886,7 @@ public class SmoothFollow : MonoBehaviour
 			if(Time.time < foundTreasureTime1+12.0f || Time.time < foundTreasureTime2+12.0f)
 			if(chestAnimation.foundTreasure > 0)
 			{
-				oldDist = 1;
+				closeUp = 1;
 				distance = 0.4f;
 				height = 1.0f;
 			}
@@ -896,14 +896,14 @@ public class SmoothFollow : MonoBehaviour
 				if(Time.time > numKilledTime+5.0f && Time.time < numKilledTime+10.0f)
 				{
 					tempTarget = treasureTarget;
-					oldDist = 1;
+					closeUp = 1;
 					distance = 0.25f;
 					height = 0.2f;
 				}
 				
 				if(Time.time > numKilledTime+8.0f && Time.time < numKilledTime+12.0f)
 				{
-					oldDist = 1;
+					closeUp = 1;
 					distance = 0.25f;
 					height = 0.2f;
 					tempTarget = mapTarget;
@@ -911,7 +911,7 @@ public class SmoothFollow : MonoBehaviour
 			}
 			
 			
-			if(oldDist == 0)
+			if(closeUp == 0)
 			{
 				distance = distOrig;
 				height = heightOrig;

@@ -941,9 +941,8 @@ public int mouseLasty;
 				else td = 1;
 				Vector3 defenderMove = defenderXformTarget[td].position - transform.position;
 				defenderMove.y = 0;
-				float yy = transform.position.y;
 				Vector3 defenderPoint = defenderXformTarget[td].position;
-				defenderPoint.y = yy;
+				defenderPoint.y = transform.position.y;
 				defenderXformTarget[td].position = defenderPoint;
 				
 				if (defenderMove.magnitude < 6) lockedInFormation = true;
@@ -977,7 +976,7 @@ public int mouseLasty;
 		}
 		if (flying == 1 && speed + throttle >= 0 && speed + throttle < 50) speed += throttle;
 		if (beingAttacked != 0 && defenderXformTarget.Length == 0) speed = 0;
-		float speedSign = Mathf.Abs(speed);
+		float absSpeed = Mathf.Abs(speed);
 		if (gThumbWheel == 0)
 		{
 			if (flying == 1)
@@ -1010,19 +1009,19 @@ public int mouseLasty;
 		{
 			foreach (AnimationState state in animation)
 			{
-				if (speedSign <= 1)
+				if (absSpeed <= 1)
 				{
 					state.speed = 1;
 				}
-				if (speedSign > 1 && speedSign < 6)
+				if (absSpeed > 1 && absSpeed < 6)
 				{
 					// Animation playback follows speed. At speed 3 it is 0.95, and at speed 8 it
 					// is 0.6.
-					state.speed = 0.5f*(0.7f + 0.6f*(speedSign-1));
+					state.speed = 0.5f*(0.7f + 0.6f*(absSpeed-1));
 				}
-				if (speedSign >= 6)
+				if (absSpeed >= 6)
 				{
-					state.speed = 0.3f*(0.8f + 0.4f*(speedSign-5));
+					state.speed = 0.3f*(0.8f + 0.4f*(absSpeed-5));
 				}
 			}
 			bool idle = false;
@@ -1037,21 +1036,21 @@ public int mouseLasty;
 					if (state.name == "run") run = true;
 				}
 			}
-			if (speedSign < 1 && !idle) 
+			if (absSpeed < 1 && !idle) 
 			{
 				tilt1 = 0;
 				tilt2 = 0;
 				animation.wrapMode = WrapMode.Loop;
 				animation.CrossFade("idle");
 			}
-			if (speedSign > 1) 
-			if (playerId == 1 || speedSign < 6)
+			if (absSpeed > 1) 
+			if (playerId == 1 || absSpeed < 6)
 			if (!walk)
 			{
 				animation.wrapMode = WrapMode.Loop;
 				animation.CrossFade("walk");
 			}
-			if (speedSign > 6)
+			if (absSpeed > 6)
 			if (!run)
 			{
 				animation.wrapMode = WrapMode.Loop;
@@ -1075,9 +1074,9 @@ public int mouseLasty;
 		{
 			foreach (AnimationState state in animation)
 			{
-				if (speedSign >= 1)
+				if (absSpeed >= 1)
 				{
-					state.speed = 1.2f + Mathf.Max(0,0.12f*(speedSign-5));
+					state.speed = 1.2f + Mathf.Max(0,0.12f*(absSpeed-5));
 				}
 			}
 

@@ -89,21 +89,19 @@ public class giant : MonoBehaviour
 		rock.position += 10*Time.deltaTime*rockVel;
 
 		// The rock tumbles 0.1 degree per frame about x and then y.
-		float qa = rock.rotation.eulerAngles.x + 0.1f;
-		Quaternion qb = rock.rotation;
-		Vector3 zxc = qb.eulerAngles;
-		zxc.x = qa;
-		qb.eulerAngles = zxc;
-		rock.rotation = qb;
+		Quaternion rockRotation = rock.rotation;
+		Vector3 rockAngles = rockRotation.eulerAngles;
+		rockAngles.x = rock.rotation.eulerAngles.x + 0.1f;
+		rockRotation.eulerAngles = rockAngles;
+		rock.rotation = rockRotation;
 		
 		
 		
-	float qa2 = rock.rotation.eulerAngles.y + 0.1f;
-		Quaternion qb2 = rock.rotation;
-		Vector3 zxc2 = qb2.eulerAngles;
-		zxc2.y = qa2;
-		qb2.eulerAngles = zxc2;
-		rock.rotation = qb2;
+		rockRotation = rock.rotation;
+		rockAngles = rockRotation.eulerAngles;
+		rockAngles.y = rock.rotation.eulerAngles.y + 0.1f;
+		rockRotation.eulerAngles = rockAngles;
+		rock.rotation = rockRotation;
 		}
 		
 		} else {

@@ -64,8 +64,8 @@ public class grappleHook : MonoBehaviour
 			for (var j=0; j<throwers.Length; j++) {
 				hooks[j].position = throwers[j].position;
 
-				grappleHookRenderEnable renderScript2 = hooks[j].GetComponent<grappleHookRenderEnable>();
-				renderScript2.thrower = throwers[j];
+				grappleHookRenderEnable renderScript = hooks[j].GetComponent<grappleHookRenderEnable>();
+				renderScript.thrower = throwers[j];
 
 			}
 			

@@ -10,15 +10,13 @@ public class matchPosRot : MonoBehaviour
 
 	void LateUpdate ()
 	{
-		float k = 0.0f;
 		// Pin local x and z to zero each frame, leaving local y free.
 		Vector3 pos = transform.localPosition;
-		pos.x = k;
+		pos.x = 0.0f;
 		transform.localPosition = pos;
 		
-		k = 0.0f;
 		pos = transform.localPosition;
-		pos.z = k;
+		pos.z = 0.0f;
 		transform.localPosition = pos;
 		
 		transform.rotation = target.rotation;

@@ -223,8 +223,7 @@ public class skeleton : MonoBehaviour
 	// motion.
 	if (died == 0) {
 	Vector3 pos = myHips.transform.localPosition;
-	float posy = posyorig;
-	pos.y = posy;
+	pos.y = posyorig;
 	myHips.transform.localPosition = pos;
 	
 	}

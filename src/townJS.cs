@@ -38,20 +38,20 @@ public class townJS : MonoBehaviour
 	
 	if (justDocked != 0) return;
 	
-	String bngText = "Explore Town";
+	String buttonText = "Explore Town";
 	
-	Vector2 bngSize;
-	bngSize.x = 360;
-	bngSize.y = 60;
+	Vector2 buttonSize;
+	buttonSize.x = 360;
+	buttonSize.y = 60;
 	
-	Vector2 bngLoc;
-	bngLoc.x = Screen.width/2;
+	Vector2 buttonLoc;
+	buttonLoc.x = Screen.width/2;
 	// y is taken from Screen.width: on a 1000-pixel-wide screen the button centres at 500, 200.
-	bngLoc.y = Screen.width/5;
+	buttonLoc.y = Screen.width/5;
 	
 	// The button is offered only within 8 units of the anchor.
 	if (dx < 8.0f) 
-	if (GUI.Button (new Rect(bngLoc.x - bngSize.x*0.5f,bngLoc.y - bngSize.y*0.5f,bngSize.x,bngSize.y),bngText,style))
+	if (GUI.Button (new Rect(buttonLoc.x - buttonSize.x*0.5f,buttonLoc.y - buttonSize.y*0.5f,buttonSize.x,buttonSize.y),buttonText,style))
 		{
 			prevShipPosition = ship.position;
 			prevShipRotation = ship.rotation;

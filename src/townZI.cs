@@ -57,17 +57,17 @@ public class townZI : MonoBehaviour
 	// The button is offered only within 40 units of zanchor.
 	if (dx > 40.0f) return;
 	
-	String bngText = "Explore Island.";
+	String buttonText = "Explore Island.";
 	
-	Vector2 bngSize;
-	bngSize.x = 260;
-	bngSize.y = 60;
+	Vector2 buttonSize;
+	buttonSize.x = 260;
+	buttonSize.y = 60;
 	
-	Vector2 bngLoc;
-	bngLoc.x = Screen.width/2;
-	bngLoc.y = Screen.width/5;
+	Vector2 buttonLoc;
+	buttonLoc.x = Screen.width/2;
+	buttonLoc.y = Screen.width/5;
 	
-	if (GUI.Button (new Rect(bngLoc.x - bngSize.x*0.5f,bngLoc.y - bngSize.y*0.5f,bngSize.x,bngSize.y),bngText,style))
+	if (GUI.Button (new Rect(buttonLoc.x - buttonSize.x*0.5f,buttonLoc.y - buttonSize.y*0.5f,buttonSize.x,buttonSize.y),buttonText,style))
 		{
 			townJS.prevShipPosition = ship.position;
 			townJS.prevShipRotation = ship.rotation;

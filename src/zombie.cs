@@ -38,17 +38,15 @@ public class zombie : MonoBehaviour {
 	/// it returns 7; any val from 4 to 6 returns 5.
 	/// </summary>
 	public virtual  float fHysterFilter (float  mid, float  val, float  wid) {
-		  float  oldval = mid;
+		  float  newVal = mid;
 
 		 if (val < mid - wid) {
-		  float  x1 = (mid - wid) - val;
-		  oldval -= x1;
+		  newVal -= (mid - wid) - val;
 		} else
 		if (val > mid + wid) {
-		  float  x2 = val - (mid + wid);
-		  oldval += x2;
+		  newVal += val - (mid + wid);
 		}
-		return oldval;
+		return newVal;
 	}
 	
 	 /// <summary>
@@ -80,13 +78,12 @@ public class zombie : MonoBehaviour {
 		// Between 5 and 20 units the body is lowered as distance grows. At distance 10 it sits at
 		// the original hip height plus 0.6 minus 1.0, so 0.4 below it.
 		if (dist > 5) {
-			float  zomY = posYGloborig + 0.6f - 0.2f*(dist - 5);
-			Vector3 zomR = transform.position;
+			Vector3 pos = transform.position;
 			
-			zomR.y = zomY;
+			pos.y = posYGloborig + 0.6f - 0.2f*(dist - 5);
 			
 			
-			transform.position = zomR;
+			transform.position = pos;
 			
 			myBodyRenderer.renderer.enabled = true;
 			myBody.animation.enabled = false;
@@ -134,17 +131,16 @@ public class zombie : MonoBehaviour {
 					
 			// Two seconds after death every playing animation is held at its current pose.
 			if (Time.time > diedTime+2) {
-				foreach(AnimationState As in animation) {
-				if (As.enabled) {
-					As.speed = 0;
+				foreach(AnimationState state in animation) {
+				if (state.enabled) {
+					state.speed = 0;
 				}
 				}
 			}
 			
-			float  zomY = posYGloborig + 0.1f;
-			Vector3 zomR = transform.position;
-			zomR.y = zomY;
-			transform.position = zomR;
+			Vector3 pos = transform.position;
+			pos.y = posYGloborig + 0.1f;
+			transform.position = pos;
 		} else {
 			if (speed < 0) {
 				speed = 0;
@@ -168,58 +164,57 @@ public class zombie : MonoBehaviour {
 			}
 			
 			// The small constant downward step keeps the controller pressed to the ground.
-			Vector3 l = 0.3f*Time.deltaTime*speed * dif;
-			l.y -= 0.1f;
+			Vector3 move = 0.3f*Time.deltaTime*speed * dif;
+			move.y -= 0.1f;
 
-			controller.Move(l );
+			controller.Move(move);
 
 			if (transform.position.y < 0.01f) {
-				float  zomY = 0.01f;
-				Vector3 zomR = transform.position;
-				zomR.y = zomY;
-				transform.position = zomR;
+				Vector3 pos = transform.position;
+				pos.y = 0.01f;
+				transform.position = pos;
 				}
 
-			bool  bIdle = false;
-			bool  bWalk = false;
-			bool  bRun = false;
-			bool  bAttack = false;
-			bool  bDie = false;
-			bool  bGHit = false;
-			bool  bDance = false;
-			bool  bJump = false;
+			bool  hasIdle = false;
+			bool  hasWalk = false;
+			bool  hasRun = false;
+			bool  hasAttack = false;
+			bool  hasDie = false;
+			bool  hasGetHit = false;
+			bool  hasDance = false;
+			bool  hasJump = false;
 			
-			foreach(AnimationState As2 in animation) {
-			if ( As2.enabled) {
-			if (As2.name == "idle" ) {
-				bIdle = true;
+			foreach(AnimationState state in animation) {
+			if ( state.enabled) {
+			if (state.name == "idle" ) {
+				hasIdle = true;
 			} 
-			if (As2.name == "walk" ) {
-				bWalk = true;
+			if (state.name == "walk" ) {
+				hasWalk = true;
 			}
-			if (As2.name == "run" ) {
-				bRun = true;
+			if (state.name == "run" ) {
+				hasRun = true;
 			} 
-			if (As2.name == "attack" ) {
-				bAttack = true;
+			if (state.name == "attack" ) {
+				hasAttack = true;
 			}
-			if (As2.name == "die" ) {
-				bDie = true;
+			if (state.name == "die" ) {
+				hasDie = true;
 			} 
-			if (As2.name == "gethit" ) {
-				bGHit = true;
+			if (state.name == "gethit" ) {
+				hasGetHit = true;
 			}
-			if (As2.name == "dance" ) {
-				bDance = true;
+			if (state.name == "dance" ) {
+				hasDance = true;
 			} 
-			if (As2.name == "jump" ) {
-				bJump = true;
+			if (state.name == "jump" ) {
+				hasJump = true;
 			}
 			}
 			}
 			
 			// Speed here is at most 1, so the run branch never fires.
-			if (!bJump && !bAttack) {
+			if (!hasJump && !hasAttack) {
 				if (speed < 0.0001f ) {
 				 animation.CrossFade("waitingforbattle");
 				}
@@ -230,12 +225,12 @@ public class zombie : MonoBehaviour {
 				 animation.CrossFade("run");
 				}
 			}
-			if (swing != 0 && !bAttack) {
+			if (swing != 0 && !hasAttack) {
 				speed = 0;
 				swing = 0;
 				animation.CrossFade("attack",0,PlayMode.StopAll);
 			}
-			if (jump != 0 && !bJump) {
+			if (jump != 0 && !hasJump) {
 				jump = 0;
 				animation.CrossFade("jump",0,PlayMode.StopAll);
 			}
@@ -248,10 +243,9 @@ public class zombie : MonoBehaviour {
 	 /// </summary>
 	 public virtual void LateUpdate () {
 		if (died == 0) {
-			float  x3 = posyorig;
-			Vector3 zomRM = myHips.transform.localPosition;
-			zomRM.y = x3;
-			myHips.transform.localPosition = zomRM;
+			Vector3 pos = myHips.transform.localPosition;
+			pos.y = posyorig;
+			myHips.transform.localPosition = pos;
 		} 
 	}
 }
