@@ -165,11 +165,11 @@ public class character : MonoBehaviour {
 			// drain to 1 health per second while below y 0.1. Because the timer is reset to -10
 			// above the water, the first point is lost as soon as the character drops below.
 			if (this.canGoOverboard != 0) {
-				if (!(this.transform.position.y < 0.1f)) {
+				if (this.transform.position.y >= 0.1f) {
 					character.canGoOverboardTime = -10.0f;
 				}
-				if (!(Time.time <= (character.canGoOverboardTime + 1.0f))) {
-					if (!(this.transform.position.y >= 0.1f)) {
+				if (Time.time > character.canGoOverboardTime + 1.0f) {
+					if (this.transform.position.y < 0.1f) {
 						character.canGoOverboardTime = Time.time;
 						character.health--;
 					}
@@ -197,10 +197,10 @@ public class character : MonoBehaviour {
 				if (touch.phase == TouchPhase.Moved) {
 					// Touch delta y is positive upward, so swiping up speeds up. A 25 px upward
 					// move adds 1.0 to speed.
-					this.speed -= (0.04f * -touch.deltaPosition.y);
+					this.speed -= 0.04f * -touch.deltaPosition.y;
 					// Horizontal drag turns the character at 0.2 degrees per pixel, so 50 px turns
 					// it by 10 degrees.
-					float yhoek = this.transform.eulerAngles.y - (0.2f * -touch.deltaPosition.x);
+					float yhoek = this.transform.eulerAngles.y - 0.2f * -touch.deltaPosition.x;
 					Vector3 eulerAngles = this.transform.eulerAngles;
 					eulerAngles.y = yhoek;
 					this.transform.eulerAngles = eulerAngles;
@@ -224,11 +224,11 @@ public class character : MonoBehaviour {
 			if (this.down != 0) {
 				// The last position is refreshed every held frame, so only this frame's movement
 				// counts. Moving up 25 px adds 1.0.
-				this.speed -= (0.04f * (this.mouseLasty - Input.mousePosition.y));
-				float zhoek = this.transform.eulerAngles.y - (0.2f * (this.mouseLastx - Input.mousePosition.x));
-				Vector3 eulerAngles2 = this.transform.eulerAngles;
-				eulerAngles2.y = zhoek;
-				this.transform.eulerAngles = eulerAngles2;
+				this.speed -= 0.04f * (this.mouseLasty - Input.mousePosition.y);
+				float yhoek = this.transform.eulerAngles.y - 0.2f * (this.mouseLastx - Input.mousePosition.x);
+				Vector3 eulerAngles = this.transform.eulerAngles;
+				eulerAngles.y = yhoek;
+				this.transform.eulerAngles = eulerAngles;
 				this.mouseLastx = Input.mousePosition.x;
 				this.mouseLasty = Input.mousePosition.y;
 			}
@@ -250,7 +250,7 @@ public class character : MonoBehaviour {
 		// The climb lasts 2.7 s from ladderTime. perc runs from 0 to about -1.08, so the body
 		// slides up to about 0.43 units along the ladder's forward direction. Input is ignored
 		// during the climb.
-		if (!(this.ladderTime <= (Time.time - 2.7f))) {
+		if (this.ladderTime > Time.time - 2.7f) {
 			this.speed = 0;
 			match.useOwnAnimation = 1;
 			match.useOwnAnimationStr = "ladder";
@@ -269,18 +269,17 @@ public class character : MonoBehaviour {
 			CharacterController controller = this.GetComponent<CharacterController>();
 			// At the maximum speed of 6, this moves 1.8 units per second. The constant -0.1 per
 			// frame keeps the controller pressed down.
-			Vector3 movement = (0.3f * Time.deltaTime * this.speed * this.transform.forward);
-			movement.y = (movement.y - 0.1f);
+			Vector3 movement = 0.3f * Time.deltaTime * this.speed * this.transform.forward;
+			movement.y = movement.y - 0.1f;
 			Vector3 movementVal = movement;
 			movementVal.y = 0;
 			this.transform.LookAt(this.transform.position + movementVal);
 			controller.Move(movement);
 			// The height is clamped so the character never sinks below -0.2.
-			if (!(this.transform.position.y >= -0.2f)) {
-				float temp_float = -0.2f;
-				Vector3 temp_Vector3 = this.transform.position;
-				temp_Vector3.y = temp_float;
-				this.transform.position = temp_Vector3;
+			if (this.transform.position.y < -0.2f) {
+				Vector3 pos = this.transform.position;
+				pos.y = -0.2f;
+				this.transform.position = pos;
 			}
 			bool animIdle = false, animWalk = false, animRun = false, animAttack = false, animDie = false, animGethit = false, animDance = false, animJump = false;
 			foreach (AnimationState anim in this.animation) {
@@ -313,25 +312,25 @@ public class character : MonoBehaviour {
 			}
 			// Hits register at most once every 2 s. gotHitTime is set even when a target has
 			// neither component, which still starts the cooldown.
-			if (animAttack && !(Time.time <= (this.gotHitTime + 2.0f))) {
+			if (animAttack && Time.time > this.gotHitTime + 2.0f) {
 				for (int j = 0; j < this.targets.Length; j++) {
 					// Only horizontal distance counts. The reach is 0.4 for skeletons and 0.5 for
 					// zombies.
-					Vector3 dist = (this.weaponTip.position - this.targets[j].position);
+					Vector3 dist = this.weaponTip.position - this.targets[j].position;
 					dist.y = 0;
-					float test = dist.magnitude;
-					if (!(test >= 0.4f)) {
-						skeleton sub_match = this.targets[j].GetComponent<skeleton>();
-						if (sub_match) {
-							sub_match.gotHit = 1;
+					float hitDist = dist.magnitude;
+					if (hitDist < 0.4f) {
+						skeleton hitSkeleton = this.targets[j].GetComponent<skeleton>();
+						if (hitSkeleton) {
+							hitSkeleton.gotHit = 1;
 							character.soundHit = 1;
 						}
 						this.gotHitTime = Time.time;
 					}
-					if (!(test >= 0.5f)) {
-						zombie sub_match2 = this.targets[j].GetComponent<zombie>();
-						if (sub_match2) {
-							sub_match2.gotHit = 1;
+					if (hitDist < 0.5f) {
+						zombie hitZombie = this.targets[j].GetComponent<zombie>();
+						if (hitZombie) {
+							hitZombie.gotHit = 1;
 							character.soundHit = 1;
 						}
 						this.gotHitTime = Time.time;
@@ -341,10 +340,10 @@ public class character : MonoBehaviour {
 			if (!animJump && !animAttack) {
 				// After a climb, ladders cannot be grabbed again for 5 s. The first ladder within
 				// 0.25 units and not more than 0.2 above it wins.
-				if (!(this.ladderTime >= (Time.time - 5.0f))) {
+				if (this.ladderTime < Time.time - 5.0f) {
 					for (int k = 0; k < this.ladders.Length; k++) {
-						if (!(this.transform.position.y >= this.ladders[k].position.y + 0.2f)) {
-							if (!((this.transform.position - this.ladders[k].position).magnitude >= 0.25f)) {
+						if (this.transform.position.y < this.ladders[k].position.y + 0.2f) {
+							if ((this.transform.position - this.ladders[k].position).magnitude < 0.25f) {
 								this.closeLadder = k;
 								this.ladderTime = Time.time;
 								// The hip height is stored so that LateUpdate can hold it during
@@ -355,17 +354,17 @@ public class character : MonoBehaviour {
 						}
 					}
 				}
-				if (!(this.speed >= 0.0001f)) {
+				if (this.speed < 0.0001f) {
 					match.useOwnAnimation = 0;
 					this.animation.CrossFade("waitingforbattle");
 				}
-				if (!(this.speed <= 0.0001f)) {
-					if (!(this.speed >= 2.3f)) {
+				if (this.speed > 0.0001f) {
+					if (this.speed < 2.3f) {
 						match.useOwnAnimation = 1;
 						match.useOwnAnimationStr = "walk";
 					}
 				}
-				if (!(this.speed < 2.3f)) {
+				if (this.speed >= 2.3f) {
 					match.useOwnAnimation = 1;
 					match.useOwnAnimationStr = "run";
 					this.animation.CrossFade("run");
@@ -379,7 +378,7 @@ public class character : MonoBehaviour {
 					this.animation.CrossFade("attack", 0f, PlayMode.StopAll);
 					// This gives about a 30% chance of the first sound and 70% of the second. A
 					// missing clip simply plays nothing.
-					if (!(UnityEngine.Random.Range(0f, 1.0f) <= 0.7f)) {
+					if (UnityEngine.Random.Range(0f, 1.0f) > 0.7f) {
 						if (this.sonicBoom) {
 							this.sonicBoom.Play();
 						}
@@ -403,11 +402,10 @@ public class character : MonoBehaviour {
 	public virtual void LateUpdate() {
 		// This runs after animation has posed the skeleton, so it overrides the animated hip
 		// height for 2.5 s, which is slightly shorter than the 2.7 s movement window.
-		if (!(this.ladderTime <= (Time.time - 2.5f))) {
-			float temp_float = this.climberHipsLastLoc;
-			Vector3 temp_Vector3 = this.climberHips.localPosition;
-			temp_Vector3.y = temp_float;
-			this.climberHips.localPosition = temp_Vector3;
+		if (this.ladderTime > Time.time - 2.5f) {
+			Vector3 hipPos = this.climberHips.localPosition;
+			hipPos.y = this.climberHipsLastLoc;
+			this.climberHips.localPosition = hipPos;
 		}
 	}
 }

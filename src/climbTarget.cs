@@ -23,14 +23,14 @@ public class climbTarget : MonoBehaviour {
 		Vector3 screenPos = Camera.main.WorldToScreenPoint(pos);
 		// Points behind the camera have a negative z and would project mirrored, so they are
 		// skipped.
-		if (!(screenPos.z >= 0)) {
+		if (screenPos.z < 0) {
 			return;
 		}
 		// The target alpha is 1 only when the point is on screen and within 60 units of the
 		// camera. The lerp then fades toward it at a rate of about 10 per second.
-		float alpha = ((!((((((screenPos.x > 0) && (screenPos.y > 0)) && (screenPos.x < Screen.width)) && (screenPos.y < Screen.height)) && (Vector3.Distance(pos, Camera.main.transform.position) < 60.0f))))) ? 0 : 1.0f;
-		this.mAlpha = Mathf.Lerp(this.mAlpha, alpha, (Time.deltaTime * 10));
-		if (!(this.mAlpha >= 0.001f)) {
+		float alpha = (screenPos.x > 0 && screenPos.y > 0 && screenPos.x < Screen.width && screenPos.y < Screen.height && Vector3.Distance(pos, Camera.main.transform.position) < 60.0f) ? 1.0f : 0;
+		this.mAlpha = Mathf.Lerp(this.mAlpha, alpha, Time.deltaTime * 10);
+		if (this.mAlpha < 0.001f) {
 			return;
 		}
 		if (this.mStyle == null) {
