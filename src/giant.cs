@@ -39,7 +39,7 @@ public class giant : MonoBehaviour
 	void LateUpdate ()
 	{
 		// The rotation before this frame's changes, blended back in at the end.
-		Quaternion preX = transform.rotation;
+		Quaternion oldRot = transform.rotation;
 		
 		Vector3 disp = target.position - transform.position;
 		
@@ -137,8 +137,8 @@ public class giant : MonoBehaviour
 		transform.position = pos;
 		}
 		
-		Quaternion postX = transform.rotation;
+		Quaternion newRot = transform.rotation;
 		// Keep 98% of the old rotation each frame so turns are smoothed.
-		transform.rotation = Quaternion.Slerp(preX, postX, 0.02f);
+		transform.rotation = Quaternion.Slerp(oldRot, newRot, 0.02f);
 	}
 }

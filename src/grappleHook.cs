@@ -158,10 +158,10 @@ public class grappleHook : MonoBehaviour
 			
 			Vector3 myDir = pullAsideTargets[closestPullAside].position - transform.position;
 			myDir.y = 0;
-			float mag2 = myDir.magnitude;
+			float mag = myDir.magnitude;
 			myDir = myDir.normalized;
 			
-			if (mag2 > 0.2f) {
+			if (mag > 0.2f) {
 				transform.position += 0.5f * Time.deltaTime * myDir;
 			} else {
 				Vector3 pos = transform.position;
@@ -176,7 +176,7 @@ public class grappleHook : MonoBehaviour
 			
 			// Beyond 2.5 units head for the target; closer in, line up with its forward axis in
 			// whichever sign is nearer the current heading, so the ship never turns around.
-			if (mag2 > 2.5f) transform.LookAt(transform.position + myDir); else
+			if (mag > 2.5f) transform.LookAt(transform.position + myDir); else
 			if (Vector3.Dot(transform.forward,pullAsideTargets[closestPullAside].forward) < 0) transform.LookAt(transform.position - pullAsideTargets[closestPullAside].forward); else
 			transform.LookAt(transform.position + pullAsideTargets[closestPullAside].forward);
 			
