@@ -91,7 +91,7 @@ public class giant : MonoBehaviour
 		// The rock tumbles 0.1 degree per frame about x and then y.
 		Quaternion rockRotation = rock.rotation;
 		Vector3 rockAngles = rockRotation.eulerAngles;
-		rockAngles.x = rock.rotation.eulerAngles.x + 0.1f;
+		rockAngles.x += 0.1f;
 		rockRotation.eulerAngles = rockAngles;
 		rock.rotation = rockRotation;
 		
@@ -99,7 +99,7 @@ public class giant : MonoBehaviour
 		
 		rockRotation = rock.rotation;
 		rockAngles = rockRotation.eulerAngles;
-		rockAngles.y = rock.rotation.eulerAngles.y + 0.1f;
+		rockAngles.y += 0.1f;
 		rockRotation.eulerAngles = rockAngles;
 		rock.rotation = rockRotation;
 		}
